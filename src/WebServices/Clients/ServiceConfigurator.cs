@@ -49,7 +49,8 @@ namespace Autodesk.AutoCADM.WebServices.Clients
                 OAuthClientBase.ConsumerSecret = "<PRODUCTION_CONSUMER_SECRET>";
                 NitrogenClient.ServiceUrl = (ServiceConfigurator.GetServiceURL(ServiceConfigurator.ServiceType.Nitrogen, ServiceConfigurator.ServerType.Production));
             }
-            NitrogenClient.ServiceUrl = "https://api.autodesk.com/storage";
+            if (String.IsNullOrEmpty(NitrogenClient.ServiceUrl))
+                NitrogenClient.ServiceUrl = "https://api.autodesk.com/storage";
         }
 
 

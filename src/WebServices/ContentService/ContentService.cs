@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.AutoCAD.Internal;
+using Autodesk.AutoCADM.WebServices.Clients;
 using Autodesk.AutoCADM.WebServices.Clients.Nitrogen;
 using Newtonsoft.Json;
 using System.Net;
