@@ -16,9 +16,7 @@ using Autodesk.AutoCADM.Interop.Ribbon;
 
 #if ACAD_ABOVE_23_1
 #if ACAD_ABOVE_26
-using Autodesk.AutoCAD.Windows.Ribbon;
 using WS = Autodesk.AutoCAD.Windows;
-using UI = Autodesk.Customization.ArcherAPI;
 
 namespace Autodesk.AutoCADM.Windows
 {
@@ -99,6 +97,7 @@ namespace Autodesk.AutoCADM.Windows
 
         public NoteLibraryGallery()
         {
+            this.ContextMenu = new ContextMenu();
             init();
             AmNoteIPETab.Instance.PropertyChanged += AmNoteIPETab_PropertyChanged; 
             ObservableThemedSource.Instance.PropertyChanged += ObservableThemedSource_PropertyChanged; 
@@ -221,6 +220,11 @@ namespace Autodesk.AutoCADM.Windows
                 this.WillOpenContextMenu += (s, e1) =>
                 {
                     e1.Handled = true;
+                    this.rightClickedItem = e1.OriginalSource as NoteLibraryGalleryItem;
+                    this.popup.StaysOpen = true;
+                    this.LostKeyboardFocus += this.UnDockPopupOnLostKeyboardFocus;
+                    this.ContextMenu.Closed += this.UnDockPopupOnContextMenuClosed;
+                    this.ContextMenu.IsOpen = true;
                 };
 
 

@@ -5,8 +5,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Autodesk.Windows;
-using Autodesk.AutoCADM.Windows.Interop;
-using Autodesk.Windows.Events;
 using System.ComponentModel;
 using System.Windows.Media;
 using System.Collections.Generic;
@@ -16,7 +14,7 @@ namespace Autodesk.AutoCADM.Windows
     /// <summary>
     /// Gallery Control
     /// </summary>
-    public class RectangleLibraryControl : CategorizedGallery
+    public partial class RectangleLibraryControl : CategorizedGallery
     {
         /// <summary>
         /// MouseInTop
@@ -47,14 +45,8 @@ namespace Autodesk.AutoCADM.Windows
         private GalleryControlItemsGroup SquareHeight = new GalleryControlItemsGroup(Autodesk.AutoCADM.Windows.Properties.Resources.IDS_GALLERY_SUBCATEGORY_HEIGHT, Autodesk.AutoCADM.Windows.Properties.Resources.IDS_GALLERY_CATEGORY_SQUARES);
         private GalleryControlItemsGroup SquareCentre = new GalleryControlItemsGroup(Autodesk.AutoCADM.Windows.Properties.Resources.IDS_GALLERY_SUBCATEGORY_CENTER, Autodesk.AutoCADM.Windows.Properties.Resources.IDS_GALLERY_CATEGORY_SQUARES);
 
-        string mImageUri;
-        string mMenuImageUri;
-        string mCmdStr = string.Empty;
         string mStdName = string.Empty;
         string mSymStdClassName = string.Empty;
-        private Category mLibCategory;
-        private UniformGrid mLibGrid;
-        protected string mMacroId;
         protected static Dictionary<string, Category> Categories;
         private static readonly string LibraryCategoryName;
 
@@ -145,22 +137,6 @@ namespace Autodesk.AutoCADM.Windows
         }
 
         /// <summary>
-        /// Initializes the RibbonGallery control
-        /// </summary>
-        public void Init()
-        {
-            // The indexer throws if ImageUri is not a key in the themed image set, and it fails on
-            // null. ImageUri must therefore be set before Init is called.
-            Image = ObservableThemedSource.Instance.Images[this.ImageUri] as BitmapSource;
-            // These are fixed pixel sizes for the gallery cell, 45 high and 284 wide.
-            ItemHeight = 45;
-            ItemWidth = 284;
-            // The tooltip comes from mMacroId, which this class never assigns. A derived class or
-            // caller has to set it before Init.
-            TTip = GetTooltip(mMacroId);
-        }
-
-        /// <summary>
         /// Rectangle library gallery is gets updated
         /// </summary>
         public bool RectangleGalleryUpdate
@@ -169,92 +145,6 @@ namespace Autodesk.AutoCADM.Windows
             set { SetValue(RectangleGalleryUpdateProperty, value); }
         }
 
-        /// <summary>
-        /// Gets a value indicating if this ribbon library gallery is in vertical.
-        /// </summary>
-        public bool IsVertical
-        {
-            get { return (bool)GetValue(IsVerticalProperty); }
-            set { SetValue(IsVerticalProperty, value); }
-        }
-
-        private Border mButtonCovering;
-
-        /// <summary>
-        /// Override the OnApplyTemplate method
-        /// </summary>
-        public override void OnApplyTemplate()
-        {
-            base.OnApplyTemplate();
-
-            // Because the top thickness is 0, the resizer draws borders only on the left, right
-            // and bottom, so it joins the gallery above it.
-            Thickness th = new Thickness(1, 0, 1, 1);
-
-            if (null != mResizer)
-                mResizer.BorderThickness = th;
-
-            // The scroll bar is hidden, so content beyond the viewport can be reached only through
-            // the resizer or the popup.
-            mContent.VerticalScrollBarVisibility = ScrollBarVisibility.Hidden;
-
-            // These template part names must exist in the control template. A missing split button
-            // or popup causes a null dereference further down.
-            Popup popup = (Popup)Template.FindName("PART_GalleryControlPopup", this);
-
-            SplitButton splitBtn = (SplitButton)Template.FindName("PART_GalleryControlSplitButton", this);
-            // IsVertical is read only when the template is applied. Changing it later has no
-            // effect until OnApplyTemplate runs again.
-            splitBtn.IsVertical = IsVertical;
-            Style bs = (Style)Autodesk.AutoCADM.Windows.Module.Resources["RibbonSplitButton"];
-            if (null != bs)
-            {
-                splitBtn.Style = bs;
-            }
-            // The template is forced now so its named parts can be found right away, before the
-            // first layout pass.
-            splitBtn.ApplyTemplate();
-
-            StackPanel ribbonPanel = (StackPanel)splitBtn.Template.FindName("RibbonPanel", splitBtn);
-
-            mButtonCovering = (System.Windows.Controls.Border)splitBtn.Template.FindName("Covering", splitBtn);
-
-            AcmToggleButton ddbtn = (AcmToggleButton)splitBtn.Template.FindName("PART_GalleryControlSplitButtonDropdown", splitBtn);
-
-            if (IsVertical)
-            {
-                Border border = (Border)splitBtn.Template.FindName("ImgBorder2", splitBtn);
-                if (border != null)
-                {
-                    // This adds 4 units of top padding to the image border in vertical mode.
-                    Thickness t2 = new Thickness(0, 4, 0, 0);
-                    border.Padding = t2;
-                }
-
-                ControlTemplate vt = (ControlTemplate)Autodesk.AutoCADM.Windows.Module.Resources["VToggleButton"];
-                if (null != vt)
-                {
-                    ddbtn.Template = vt;
-                }
-                ddbtn.ApplyTemplate();
-            }
-            else
-            {
-                // In horizontal layout the popup is anchored to the split button itself, and the
-                // button's panel lays out its image and text side by side.
-                popup.PlacementTarget = splitBtn;
-                ribbonPanel.Orientation = System.Windows.Controls.Orientation.Horizontal;
-
-                ControlTemplate ht = (ControlTemplate)Autodesk.AutoCADM.Windows.Module.Resources["HToggleButton"];
-                if (null != ht)
-                {
-                    ddbtn.Template = ht;
-                }
-                ddbtn.ApplyTemplate();
-            }
-
-            LoadItems();
-        }
         /// <summary>
         /// Loads the gallery items
         /// </summary>
@@ -293,6 +183,8 @@ namespace Autodesk.AutoCADM.Windows
                 // is cloned so the shared static template items are never parented into this
                 // control's visual tree.
                 var item = RectangleGalleryItems[i].Clone() as AmrectangLibraryControlItem;
+                // The image is read again, so a load after a theme switch shows the new theme's image.
+                item.Image = RectangleGalleryItems[i].GetImage();
                 // Every item is set to a fixed 40 x 38 cell no matter what size its image has.
                 item.Width = 40;
                 item.Height = 38;
@@ -422,8 +314,8 @@ namespace Autodesk.AutoCADM.Windows
         {
             base.OnKeyDown(e);
 
-            // Escape closes the dropdown after the base handler has processed the key.
-            if (e.Key == Key.Escape)
+            // Escape or Enter closes the dropdown after the base handler has processed the key.
+            if (e.Key == Key.Escape || e.Key == Key.Enter)
             {
                 IsDropDownOpen = false;
             }
@@ -469,51 +361,6 @@ namespace Autodesk.AutoCADM.Windows
         }
 
         /// <summary>
-        /// OnSplitButton!
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        protected override void OnSplitButton(object sender, RoutedEventArgs e)
-        {
-            // While the dropdown half is checked, a click only toggles the popup. The default
-            // command runs only when the main half is pressed.
-            if (mSplitButton.IsChecked)
-                return;
-            else
-                ExecuteCmd(CmdStr);
-        }
-
-        /// <summary>
-        /// Handles select the menu item.
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>        
-        protected override void SelectItem(object sender, EventArgs e)
-        {
-            // Senders of any other type are ignored, so the popup stays open and no command runs.
-            var item = sender as AmrectangLibraryControlItem;
-            if (null != item)
-            {
-                // The dropdown is closed before the command is sent, so the popup is not left open
-                // while the command prompts for input.
-                IsDropDownOpen = false;
-                ExecuteCmd(item.Cmd);
-            }
-        }
-
-        /// <summary>
-        /// Method to execute a command
-        /// </summary>
-        /// <param name="cmd"></param>
-        private void ExecuteCmd(string cmd)
-        {
-            // The four flag values are passed unchanged to RibbonUtil. Their meaning lives in that
-            // helper, so keep this call the same for item clicks, split button clicks and
-            // CmdSelected.
-            RibbonUtil.SendStringToExecute(cmd, true, true, false, true, false);
-        }
-
-        /// <summary>
         /// Updates event
         /// </summary>
         protected void UpdateAll()
@@ -522,33 +369,6 @@ namespace Autodesk.AutoCADM.Windows
         }
 
        
-        /// <summary>
-        /// Command string;
-        /// </summary>
-        public string CmdStr
-        {
-            get { return mCmdStr; }
-            set { mCmdStr = value; }
-        }
-
-        /// <summary>
-        /// Image URI!
-        /// </summary>
-        public string ImageUri
-        {
-            get { return mImageUri; }
-            set { mImageUri = value; }
-        }
-
-        /// <summary>
-        /// Menu image URI!
-        /// </summary>
-        public string MenuImageUri
-        {
-            get { return mMenuImageUri; }
-            set { mMenuImageUri = value; }
-        }
-
         /// <summary>
         /// Ribbon KeyTip activation target!
         /// </summary>
@@ -594,24 +414,6 @@ namespace Autodesk.AutoCADM.Windows
             gallery.UpdateAll();
 
            
-        }
-
-        /// <summary>
-        /// CmdSelected!
-        /// </summary>
-        /// <param name="sender"></param>
-        /// <param name="e"></param>
-        protected void CmdSelected(object sender, EventArgs e)
-        {
-            // A null sender is ignored and runs nothing. Any other sender runs CmdStr, the split
-            // button's default command.
-            if (null != sender)
-            {
-                IsDropDownOpen = false;
-
-                ExecuteCmd(CmdStr);
-            }
-
         }
     }
 }

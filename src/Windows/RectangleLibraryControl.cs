@@ -13,22 +13,19 @@ namespace Autodesk.AutoCADM.Windows
     /// Control used in a Ribbon that can organize a number of related commands into a Category.
     /// It is used Inside a Ribbon.
     /// </summary>
-    public class RectangleLibraryControl : CategorizedGallery
+    public partial class RectangleLibraryControl : CategorizedGallery
     {
         public static readonly DependencyProperty GalleryUpdateProperty = DependencyProperty.Register("GalleryUpdate", typeof(bool), typeof(RectangleLibraryControl), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.Inherits | FrameworkPropertyMetadataOptions.AffectsMeasure, new PropertyChangedCallback(OnGalleryUpdateChanged)));
-        public static readonly DependencyProperty IsVerticalProperty = DependencyProperty.Register("IsVertical", typeof(bool), typeof(RectangleLibraryControl), new FrameworkPropertyMetadata(true, FrameworkPropertyMetadataOptions.Inherits | FrameworkPropertyMetadataOptions.AffectsMeasure));
         /// <summary>
         /// Shares the sizing handler's property rather than registering a new one, so both owners
         /// use the same property identity and metadata.
         /// </summary>
         public static readonly DependencyProperty CategoryImageWidthProperty = SizingPropertiesHandler.CategoryImageWidthProperty.AddOwner(typeof(RectangleLibraryControl));
-        public static readonly DependencyProperty MouseInTopProperty = DependencyProperty.RegisterAttached("MouseInTop", typeof(bool), typeof(RectangleLibraryControl), new FrameworkPropertyMetadata(false, FrameworkPropertyMetadataOptions.Inherits | FrameworkPropertyMetadataOptions.AffectsMeasure));
         private static readonly int libraryReservedNum = 8;
         /// <summary>
         /// Cap of the recently-used strip, applied after the template.
         /// </summary>
         private static readonly int RecentReservedNum = 4; 
-        private static readonly string LibraryCategoryName = Properties.Resources.IDS_RIBBON_LIBRARYCATEGORY_LABEL;
 
         private string mCmdStr = string.Empty;
         private int mSymbolType = -1;
@@ -43,29 +40,17 @@ namespace Autodesk.AutoCADM.Windows
         private UniformGrid mLibGrid = null;
         private bool mIsLoadFromLibrary = false;
 
-        public static void SetMouseInTop(UIElement element, bool value)
-        {
-            element.SetValue(MouseInTopProperty, value);
-        }
-        public static bool GetMouseInTop(UIElement element)
-        {
-            return (bool)element.GetValue(MouseInTopProperty);
-        }
-        static RectangleLibraryControl()
-        {
-            DefaultStyleKeyProperty.OverrideMetadata(typeof(RectangleLibraryControl), new FrameworkPropertyMetadata(typeof(RectangleLibraryControl)));
-        }
-
-        public RectangleLibraryControl()
-            : base()
-        {
-        }
-
         /// <summary>
         /// A derived constructor calls this once mMacroId and MenuImageUri are set.
         /// </summary>
         public void Init()//因为mMacroId类中变量会比这个时候改变
         {
+            // The indexer throws if ImageUri is not a key in the themed image set, and it fails on
+            // null. ImageUri must therefore be set before Init is called.
+            Image = ObservableThemedSource.Instance.Images[this.ImageUri] as BitmapSource;
+            // These are fixed pixel sizes for the gallery cell, 45 high and 284 wide.
+            ItemHeight = 45;
+            ItemWidth = 284;
             this.TTip = CategorizedGallery.GetTooltip(mMacroId);
             this.AddMenuItem(Properties.Resources.IDS_RIBBON_SYMBOL_PROPMT, mMenuImageUri, this.mTtip, false, new EventHandler(CmdSelected));
         }
@@ -98,6 +83,8 @@ namespace Autodesk.AutoCADM.Windows
 
         public override void OnApplyTemplate()
         {
+            base.OnApplyTemplate();
+
             // The template checks keep this from running before the parts have templates.
             if ((this.mResizer != null) && (this.mResizer.Template != null))
             {
@@ -170,23 +157,10 @@ namespace Autodesk.AutoCADM.Windows
             // Recent entries are limited to four, laid out in the gallery's column count.
             mRecently.LimitedNumber = RecentReservedNum;                            //the most number of items limited
             mRecently.ColumnsNumber = this.ColumnsNumber;                  //the Columns number of Recently
+
+            LoadItems();
         }
 
-        protected override void OnKeyDown(KeyEventArgs e)
-        {
-            base.OnKeyDown(e);
-            // Base handling runs first. Enter then closes the dropdown.
-            if (Key.Enter == e.Key)
-            {
-                this.IsDropDownOpen = false;
-            }
-        }
-
-        private void RibbonLibraryControl_Loaded(object sender, RoutedEventArgs e)
-        {
-            Init();
-        }
-       
         protected override void OnSplitButton(object sender, RoutedEventArgs e)
         {
             if (this.mSplitButton.IsChecked)                //如果splitbutton有焦点这个为true,不为true弹出图库时会执行本命令
@@ -250,22 +224,6 @@ namespace Autodesk.AutoCADM.Windows
             set
             {
                 this.mMenuImageUri = value;
-            }
-        }
-
-        public UIElement KeyTipActivationTarget
-        {
-            get
-            {
-                switch (this.GalleryControlMode)
-                {
-                    case GalleryControlMode.SplitButton:
-                        return this.mSplitButton;
-                    case GalleryControlMode.DropDownButton:
-                        return this.mDropDownButton;
-                    default:
-                        return null;
-                }
             }
         }
 
@@ -350,7 +308,7 @@ namespace Autodesk.AutoCADM.Windows
             newItem.Style = this.Style;
             newItem.Width = this.Width;
             newItem.Height = this.Height;
-            this.HorizontalAlignment = HorizontalAlignment.Left;
+            newItem.HorizontalAlignment = HorizontalAlignment.Left;
             return newItem;
         }
     }
@@ -441,7 +399,7 @@ namespace Autodesk.AutoCADM.Windows
         /// <summary>
         /// Add one item to the UniformGrid
         /// </summary>
-        public void AddItem(GalleryControlItem item)
+        public virtual void AddItem(GalleryControlItem item)
         {
             if (mGrid != null)
             {

@@ -510,7 +510,7 @@ namespace Autodesk.AutoCADM.Windows
             newItem.Style = this.Style;
             newItem.Width = this.Width;
             newItem.Height = this.Height;
-            this.HorizontalAlignment = HorizontalAlignment.Left;
+            newItem.HorizontalAlignment = HorizontalAlignment.Left;
             return newItem;
         }
     }

@@ -277,7 +277,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
             return null;
         }
-        protected void UpdateAllActiveLevelPreviews(bool select, int iStartIndex)
+        protected void UpdateAllActiveLevelPreviews(bool select, int iStartIndex = 0)
         {
             int iLevel = -1, index = -1;
             if (!FindLevelIndex(mActiveLBI, ref iLevel, ref index))
@@ -1566,6 +1566,25 @@ namespace Autodesk.AutoCADM.Windows.Controls
             }
         }
 
+        protected void HighlightListBoxItem(ListBoxItem lbi)
+        {
+            if (lbi != null)
+            {
+                Border bdr = FindNameInListBoxDataTemplate<System.Windows.Controls.Border>("mOuterBorder", lbi);
+                if (bdr != null)
+                {
+                    bdr.Background = (SolidColorBrush)(this.FindResource("PreviewThumbBorderBackgroundBrushActive"));
+                    bdr.BorderBrush = (SolidColorBrush)(this.FindResource("PreviewThumbBorderBorderBrushActive"));
+                }
+
+                Grid grid = FindNameInListBoxDataTemplate<System.Windows.Controls.Grid>("OptionsGrid", lbi);
+                if (grid != null)
+                {
+                    grid.Visibility = Visibility.Visible;
+                }
+            }
+        }
+
         private bool IsCtrlKeyPressed()
         {
             bool ret = false;
@@ -1602,7 +1621,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
                 {
                     // Entering edit mode fixes the text box to its container's width minus its own
                     // side margins. Leaving edit mode restores automatic width with NaN.
-                    if (e.State == EditState.ReadOnly)
+                    if (e.State == EditState.Read)
                     {
                         mIsEditMode = false;
                         nameTextBox.Width = double.NaN;
@@ -1667,11 +1686,11 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
             if (bPin)
             {
-                img.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("../Resource/Images/PinOn.ico", UriKind.Relative));
+                img.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("/AmWindows;component/Resource/Images/PinOn.ico", UriKind.Relative));
             }
             else
             {
-                img.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("../Resource/Images/PinOff.ico", UriKind.Relative));
+                img.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri("/AmWindows;component/Resource/Images/PinOff.ico", UriKind.Relative));
             }
         }
 

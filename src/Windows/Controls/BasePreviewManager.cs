@@ -701,7 +701,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
         {
             List<ContentPreviewData>.Enumerator iter = qvLayoutList.GetEnumerator();
             eThumbnail.reset();
-            while (eThumbnail.MoveNext() && iter.MoveNext())
+            while (eThumbnail.MoveNext() && (!ValidContent(eThumbnail) || iter.MoveNext()))
             {
                 if (ValidContent(eThumbnail) == false)
                     continue;

@@ -8,7 +8,6 @@ using System.Windows.Input;
 using System.Collections.Generic;
 using System.Windows.Documents;
 using Autodesk.Internal.Windows;
-using Autodesk.AutoCADM.Runtime;
 using acInt = Autodesk.AutoCAD.Internal;
 using acAp = Autodesk.AutoCAD.ApplicationServices;
 using acWin = Autodesk.AutoCAD.Windows;
@@ -408,7 +407,7 @@ DependencyProperty.RegisterAttached("CustomData", typeof(object), typeof(Content
             int nItem = -1;
 
             // Items with no level or index found get no menu and no base handling.
-            if (!FindLevelIndex(li, out nLevel, out nItem))
+            if (!FindLevelIndex(li, ref nLevel, ref nItem))
             {
                 return;
             }
@@ -576,7 +575,7 @@ DependencyProperty.RegisterAttached("CustomData", typeof(object), typeof(Content
                 return;
             }
 
-            BasePreviewManagerUtility.RunCommand("_amCSwitchView _N ", "New View");
+            BasePreviewManagerUtility.RunCommand("_amCSwitchView _N ", "New View", false, true, true);
         }
 
         // Event handler for Pin button.

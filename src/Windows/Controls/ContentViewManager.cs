@@ -45,6 +45,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
         private ContentViewManager() : base(PreviewType.eContentView)
         {
             mPreviewDataMgr = new ContentViewDataManager(this);
+            AddAdditionalAcadEventHandlers();
         }
         #endregion
 
@@ -296,6 +297,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
                 System.Diagnostics.Debug.Print(exception.StackTrace);
             }
             base.BasePreviewFrame_Closed(sender, e);
+            RemoveAdditionalAcadEventHandlers();
             // Cleared after base cleanup so GetInstance creates a new manager next time instead of
             // reusing one with a closed frame.
             mSelf = null;

@@ -1,0 +1,91 @@
+// Plain stand-in for the CAD host's plot reactor manager (the host is not rebuilt here).
+using System;
+
+namespace Autodesk.AutoCAD.PlottingServices
+{
+    /// <summary>
+    /// The kind of plot.
+    /// </summary>
+    public enum PlotType
+    {
+        /// <summary>A plot to a device or file.</summary>
+        Plot,
+        /// <summary>A plot preview.</summary>
+        Preview
+    }
+
+    /// <summary>
+    /// Handles the start of a plot.
+    /// </summary>
+    public delegate void BeginPlotEventHandler(object sender, BeginPlotEventArgs e);
+
+    /// <summary>
+    /// Handles the end of a plot.
+    /// </summary>
+    public delegate void EndPlotEventHandler(object sender, EndPlotEventArgs e);
+
+    /// <summary>
+    /// The kind of plot starting.
+    /// </summary>
+    public class BeginPlotEventArgs : EventArgs
+    {
+        internal BeginPlotEventArgs(PlotType plotType)
+        {
+            PlotType = plotType;
+        }
+
+        /// <summary>
+        /// The kind of plot.
+        /// </summary>
+        public PlotType PlotType { get; private set; }
+    }
+
+    /// <summary>
+    /// The end of a plot.
+    /// </summary>
+    public class EndPlotEventArgs : EventArgs
+    {
+    }
+
+    /// <summary>
+    /// Plot events. Every manager reports every plot of the host (see <see cref="Plot"/>).
+    /// </summary>
+    public class PlotReactorManager
+    {
+        private static BeginPlotEventHandler sBeginPlot;
+        private static EndPlotEventHandler sEndPlot;
+
+        /// <summary>
+        /// Raised when a plot starts.
+        /// </summary>
+        public event BeginPlotEventHandler BeginPlot
+        {
+            add { sBeginPlot += value; }
+            remove { sBeginPlot -= value; }
+        }
+
+        /// <summary>
+        /// Raised when a plot ends.
+        /// </summary>
+        public event EndPlotEventHandler EndPlot
+        {
+            add { sEndPlot += value; }
+            remove { sEndPlot -= value; }
+        }
+
+        /// <summary>
+        /// Lets the host (or a test) run a plot of that kind: BeginPlot, then EndPlot.
+        /// </summary>
+        public static void Plot(PlotType plotType)
+        {
+            if (sBeginPlot != null)
+            {
+                sBeginPlot(null, new BeginPlotEventArgs(plotType));
+            }
+            if (sEndPlot != null)
+            {
+                sEndPlot(null, new EndPlotEventArgs());
+            }
+        }
+    }
+}
