@@ -65,7 +65,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
         /// <summary>
         /// Frees previously held database events and stores the
-        /// new database.
+        /// new database, then watches its layout dictionary.
         /// </summary>
         /// <param name="db"></param>
         private void SubscribeLayoutEvents(Database db)
@@ -84,6 +84,9 @@ namespace Autodesk.AutoCADM.Windows.Controls
             }
 
             mDb = db;
+            mDbEvents = new DictionaryEventManager(db, db.LayoutDictionaryId);
+            mDbEvents.ObjectModified += DbEvents_ObjectModified;
+            mDbEvents.DictionaryModified += DbEvents_DictionaryModified;
         }
 
         public void UnsubscribeLayoutEvents()
