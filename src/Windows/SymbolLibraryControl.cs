@@ -421,6 +421,8 @@ namespace Autodesk.AutoCADM.Windows
             if (galleryControl == null)
                 return;
 
+            // The library is filled into the template's category panel, so the template comes first.
+            galleryControl.ApplyTemplate();
             galleryControl.UpdateAll();
         }
 

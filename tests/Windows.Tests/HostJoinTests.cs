@@ -6,6 +6,9 @@ using Autodesk.AutoCADM.Windows.Controls;
 using Xunit;
 using AcadApp = Autodesk.AutoCAD.ApplicationServices.Core.Application;
 
+// The tests share the host stand-in's documents and system variables: run one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Autodesk.AutoCADM.Windows.Tests
 {
     /// <summary>

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using Colors = System.Windows.Media.Colors;
 using Window = Autodesk.AutoCAD.Windows.Window;
 using System.Windows.Controls.Primitives;
-using AcColor = Autodesk.AutoCAD.Colors.Color;
 using Brushes = System.Windows.Media.Brushes;
  
 namespace Autodesk.AutoCADM.Windows.Controls
