@@ -10,13 +10,8 @@ namespace StorageServer
         {
             var server = new StorageService(args.Length > 0 ? int.Parse(args[0]) : 8765);
             server.Start();
-            Console.WriteLine("Storage stand-in listening on " + server.Prefix + " (Enter stops it)");
-            // Without a console to read, it runs until killed.
-            if (Console.ReadLine() == null)
-            {
-                Thread.Sleep(Timeout.Infinite);
-            }
-            server.Stop();
+            Console.WriteLine("Storage stand-in listening on " + server.Prefix + " (runs until stopped)");
+            Thread.Sleep(Timeout.Infinite);
         }
     }
 }
