@@ -51,7 +51,7 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public static event SystemVariableChangedEventHandler SystemVariableChanged;
 
         /// <summary>
-        /// Raised when the host has nothing left to do (see <see cref="RaiseIdle"/>).
+        /// Raised when the host has nothing left to do.
         /// </summary>
         public static event EventHandler Idle;
 
@@ -117,35 +117,11 @@ namespace Autodesk.AutoCAD.ApplicationServices
             Core.Application.SetSystemVariable(name, value);
         }
 
-        /// <summary>
-        /// Lets the host (or a test) report that it is idle.
-        /// </summary>
-        public static void RaiseIdle()
-        {
-            Raise(Idle);
-        }
-
-        /// <summary>
-        /// Lets the host (or a test) report that a modal dialog opens (true) or closes (false).
-        /// </summary>
-        public static void RaiseModal(bool enter)
-        {
-            Raise(enter ? EnterModal : LeaveModal);
-        }
-
         internal static void OnSystemVariableChanged(string name)
         {
             if (SystemVariableChanged != null)
             {
                 SystemVariableChanged(null, new SystemVariableChangedEventArgs(name, true));
-            }
-        }
-
-        private static void Raise(EventHandler handler)
-        {
-            if (handler != null)
-            {
-                handler(null, EventArgs.Empty);
             }
         }
         #endregion

@@ -26,27 +26,19 @@ namespace Autodesk.AutoCAD.Internal.LayoutTabCtrl
 namespace Autodesk.AutoCAD.Internal
 {
     /// <summary>
-    /// The layout-tab context menu: the entries it shows, and the callback that runs the chosen
-    /// one.
+    /// The layout-tab context menu and the entries it shows.
     /// </summary>
     public class LayoutContextMenu
     {
-        private Func<Menu, bool> mCallback;
         private List<Menu> mEntries = new List<Menu>();
 
         /// <summary>
-        /// Creates the menu with every entry; the callback runs a chosen command.
+        /// Creates the menu with every entry; the host runs the callback for a chosen command.
         /// </summary>
         public LayoutContextMenu(Func<Menu, bool> callback)
         {
-            mCallback = callback;
             Reset();
         }
-
-        /// <summary>
-        /// The item the menu was last shown for, or -1.
-        /// </summary>
-        public int ShownItem { get; private set; }
 
         /// <summary>
         /// Puts every entry back.
@@ -55,7 +47,6 @@ namespace Autodesk.AutoCAD.Internal
         {
             mEntries.Clear();
             mEntries.AddRange((Menu[])Enum.GetValues(typeof(Menu)));
-            ShownItem = -1;
         }
 
         /// <summary>
@@ -70,20 +61,10 @@ namespace Autodesk.AutoCAD.Internal
         }
 
         /// <summary>
-        /// Shows the menu for an item.
+        /// Shows the menu for an item; the stand-in has no screen to show it on.
         /// </summary>
         public void Show(int item)
         {
-            ShownItem = item;
-        }
-
-        /// <summary>
-        /// Chooses an entry, as the user would: runs the callback and returns its answer, or false
-        /// when the menu doesn't show the entry.
-        /// </summary>
-        public bool Choose(Menu entry)
-        {
-            return mEntries.Contains(entry) && mCallback(entry);
         }
     }
 }

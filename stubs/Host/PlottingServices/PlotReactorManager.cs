@@ -48,44 +48,18 @@ namespace Autodesk.AutoCAD.PlottingServices
     }
 
     /// <summary>
-    /// Plot events. Every manager reports every plot of the host (see <see cref="Plot"/>).
+    /// The host's plot events.
     /// </summary>
     public class PlotReactorManager
     {
-        private static BeginPlotEventHandler sBeginPlot;
-        private static EndPlotEventHandler sEndPlot;
-
         /// <summary>
         /// Raised when a plot starts.
         /// </summary>
-        public event BeginPlotEventHandler BeginPlot
-        {
-            add { sBeginPlot += value; }
-            remove { sBeginPlot -= value; }
-        }
+        public event BeginPlotEventHandler BeginPlot;
 
         /// <summary>
         /// Raised when a plot ends.
         /// </summary>
-        public event EndPlotEventHandler EndPlot
-        {
-            add { sEndPlot += value; }
-            remove { sEndPlot -= value; }
-        }
-
-        /// <summary>
-        /// Lets the host (or a test) run a plot of that kind: BeginPlot, then EndPlot.
-        /// </summary>
-        public static void Plot(PlotType plotType)
-        {
-            if (sBeginPlot != null)
-            {
-                sBeginPlot(null, new BeginPlotEventArgs(plotType));
-            }
-            if (sEndPlot != null)
-            {
-                sEndPlot(null, new EndPlotEventArgs());
-            }
-        }
+        public event EndPlotEventHandler EndPlot;
     }
 }
