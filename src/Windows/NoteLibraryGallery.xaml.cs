@@ -109,6 +109,10 @@ namespace Autodesk.AutoCADM.Windows
             this.Image = ObservableThemedSource.Instance.Images[this.ImageUri] as BitmapSource;
             this.LabelText = Properties.Resources.IDS_RIBBON_NOTE_TEMPLATES;
             this.TTip = GetTooltip("amid_amnote_templates");
+            // Wide enough for the template name beside its image.
+            this.ItemWidth = 175;
+            this.ItemHeight = 44;
+            this.ColumnsNumber = 2;
 
             GalleryItemRenameCompleteEventHandler += (sender, e) =>
             {
@@ -222,7 +226,6 @@ namespace Autodesk.AutoCADM.Windows
                     e1.Handled = true;
                     this.rightClickedItem = e1.OriginalSource as NoteLibraryGalleryItem;
                     this.popup.StaysOpen = true;
-                    this.LostKeyboardFocus += this.UnDockPopupOnLostKeyboardFocus;
                     this.ContextMenu.Closed += this.UnDockPopupOnContextMenuClosed;
                     this.ContextMenu.IsOpen = true;
                 };
@@ -249,6 +252,7 @@ namespace Autodesk.AutoCADM.Windows
             {
                 this.popup.StaysOpen = false;
             }
+            this.LostKeyboardFocus += this.UnDockPopupOnLostKeyboardFocus;
             this.ContextMenu.Closed -= this.UnDockPopupOnContextMenuClosed;
         }
         protected override void OnKeyUp(KeyEventArgs e)

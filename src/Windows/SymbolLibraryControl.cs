@@ -191,6 +191,10 @@ namespace Autodesk.AutoCADM.Windows
             // Set after the template so mRecently exists. Its column count follows the gallery's.
             mRecently.LimitedNumber = RecentReservedNum;                            //the most number of items limited
             mRecently.ColumnsNumber = this.ColumnsNumber;                  //the Columns number of Recently
+            if (SymbolGalleryUpdate)
+            {
+                UpdateAll();
+            }
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
@@ -421,9 +425,9 @@ namespace Autodesk.AutoCADM.Windows
             if (galleryControl == null)
                 return;
 
-            // The library is filled into the template's category panel, so the template comes first.
-            galleryControl.ApplyTemplate();
-            galleryControl.UpdateAll();
+            // Without the template's category panel, OnApplyTemplate fills the library later.
+            if (galleryControl.mCategoryPanel != null)
+                galleryControl.UpdateAll();
         }
 
         private void ExecuteCmd(string cmd)
