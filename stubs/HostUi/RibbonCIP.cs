@@ -27,19 +27,15 @@ namespace Autodesk.AutoCADM.Interop.RibbonCIP
     }
 
     /// <summary>
-    /// Receives the symbol galleries' usage reports; keeps the last one.
+    /// Receives the symbol galleries' usage reports; sends nothing.
     /// </summary>
     public static class SymbolLibRibbonCIPInfoServer
     {
-        /// <summary>The last report sent, or null.</summary>
-        public static SymbolLibRibbonCIPInfo LastInfo { get; private set; }
-
         /// <summary>
-        /// Sends a report.
+        /// Takes a report and drops it.
         /// </summary>
         public static void sendSymbolLibRibbonCIPInfo(SymbolLibRibbonCIPInfo info)
         {
-            LastInfo = info;
         }
     }
 
@@ -69,19 +65,15 @@ namespace Autodesk.AutoCADM.Interop.RibbonCIP
     }
 
     /// <summary>
-    /// Receives the rectangle gallery's usage reports; keeps the last one.
+    /// Receives the rectangle gallery's usage reports; sends nothing.
     /// </summary>
     public static class RectangleLibRibbonCIPInfoServer
     {
-        /// <summary>The last report sent, or null.</summary>
-        public static RectangleLibRibbonCIPInfo LastInfo { get; private set; }
-
         /// <summary>
-        /// Sends a report.
+        /// Takes a report and drops it.
         /// </summary>
         public static void sendRectangleLibRibbonCIPInfo(RectangleLibRibbonCIPInfo info)
         {
-            LastInfo = info;
         }
     }
 }
