@@ -77,6 +77,14 @@ namespace WebServices.Tests
             return ContentService.GetContentFile(name);
         }
 
+        /// <summary>
+        /// Forgets the cached content folder, so the next call looks it up again.
+        /// </summary>
+        private static void ForgetContentFolder()
+        {
+            typeof(ContentService).GetField("contentFolder", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+        }
+
         #region Jobs
 
         [Fact]
@@ -84,7 +92,7 @@ namespace WebServices.Tests
         {
             Upload("list-a.txt", "a");
             // Forget the cached folder: the next call must find the one made before, not make another.
-            typeof(ContentService).GetField("contentFolder", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            ForgetContentFolder();
             Upload("list-b.txt", "b");
 
             Assert.Single(NitrogenClient.ListChildFolders("@root"), f => f.Name == "OnlineContent");
@@ -197,7 +205,28 @@ namespace WebServices.Tests
             try
             {
                 Assert.Null(ContentService.ListContentFiles());
+                Assert.Null(ContentService.GetContentFile("failed.txt"));
+                Assert.False(ContentService.DeleteContentFile("failed.txt"));
                 Assert.False(ContentService.UploadContentFile(TempFile("x"), "failed.txt"));
+                Assert.False(ContentService.DownloadContentFile(TempFile(), "failed.txt"));
+            }
+            finally
+            {
+                NitrogenClient.ServiceUrl = mPrefix;
+            }
+        }
+
+        [Fact]
+        public void WithoutTheContentFolderNothingIsRead()
+        {
+            // The folder can be neither found nor created.
+            ForgetContentFolder();
+            NitrogenClient.ServiceUrl = mPrefix + "gone";
+            try
+            {
+                Assert.Null(ContentService.ListContentFiles());
+                Assert.Null(ContentService.GetContentFile("failed.txt"));
+                Assert.False(ContentService.DeleteContentFile("failed.txt"));
                 Assert.False(ContentService.DownloadContentFile(TempFile(), "failed.txt"));
             }
             finally

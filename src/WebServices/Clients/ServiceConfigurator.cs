@@ -114,6 +114,13 @@ namespace Autodesk.AutoCADM.WebServices.Clients
             {
                 // Registry Access Error...
             }
+            finally
+            {
+                if (regKey != null)
+                {
+                    regKey.Close();
+                }
+            }
 
             // Return the empty string - default service location.
             return (String.Empty);

@@ -41,6 +41,7 @@ namespace Autodesk.AutoCADM.WebServices.ContentService
                 return false;
             }
             CheckContentFolder();
+            if (contentFolder == null) { return false; }
             var files = NitrogenClient.ListChildFiles(contentFolder.Id);
             // A null listing is reported the same way as a missing file.
             if (files != null)
@@ -57,12 +58,14 @@ namespace Autodesk.AutoCADM.WebServices.ContentService
 
         public static NitrogenFile[] ListContentFiles()
         {
-            // Null means sign-in failed. Otherwise the listing is returned as the client gave it.
+            // Null means sign-in failed or there is no content folder. Otherwise the listing is
+            // returned as the client gave it.
             if (!WSUtils.Login())
             {
                 return null;
             }
             CheckContentFolder();
+            if (contentFolder == null) { return null; }
             var files = NitrogenClient.ListChildFiles(contentFolder.Id);
             return files;
         }
@@ -74,8 +77,10 @@ namespace Autodesk.AutoCADM.WebServices.ContentService
                 return null;
             }
             CheckContentFolder();
+            if (contentFolder == null) { return null; }
             var files = NitrogenClient.ListChildFiles(contentFolder.Id);
-            var file = files.FirstOrDefault(f => f.Name == fileName);
+            // A null listing is reported the same way as a missing file.
+            var file = files?.FirstOrDefault(f => f.Name == fileName);
             return file;
         }
 
