@@ -190,7 +190,14 @@ namespace Autodesk.AutoCADM.Windows
                 Uri tempUri = new Uri(str);
                 if (tempUri.Scheme == "res")
                 {
-                    string strFileName = tempUri.Segments[1];
+                    // Folders are skipped: the first segment with an extension names the file,
+                    // e.g. "acadm.dll/" in "res:///acadm.dll/$10/..." or "MyImage.png".
+                    int iSegment = 1;
+                    while (iSegment < tempUri.Segments.Length - 1 && !Path.HasExtension(tempUri.Segments[iSegment].TrimEnd('/')))
+                    {
+                        iSegment++;
+                    }
+                    string strFileName = tempUri.Segments[iSegment];
                     // Drops the last character of the segment before taking the extension.
                     strFileName = strFileName.Remove(strFileName.Length - 1);
                     string stExtension = Path.GetExtension(strFileName);

@@ -424,7 +424,8 @@ namespace Autodesk.AutoCADM.Windows
                     {
                         if (item.Text == itemName)
                         {
-                            mGrid.Children.RemoveAt(i);
+                            // The next item moves into place i, so i is checked again.
+                            mGrid.Children.RemoveAt(i--);
                         }
                     }
                 }

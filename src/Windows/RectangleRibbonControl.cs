@@ -7,7 +7,7 @@ namespace Autodesk.AutoCADM.Windows
         {
             this.CmdStr = "_amrectang";
 
-            this.LabelText = Properties.Resources.IDS_RIBBON_FCF_LABEL;
+            this.LabelText = Properties.Resources.IDS_GALLERY_CATEGORY_RECTANGLES;
             this.ImageUri = "res:///acadm.dll/$10/$RC_AMRECTANG_16/22";
             this.MenuImageUri = "res:///acadm.dll/$10/$RC_AMRECTANG_16/22";
             this.mMacroId = "amid_amrectang";

@@ -47,6 +47,9 @@ namespace Autodesk.AutoCADM.Windows.Tests
             Assert.Equal(BasePreviewLayoutUpdateState.eLayoutDictionaryModified, listener.State);
             layout.TabSelected = true;
             Assert.Equal(BasePreviewLayoutUpdateState.eLayoutDictionaryModified, listener.State);
+            // A second dictionary change at the same count keeps the rebuild.
+            Layouts(db).SetAt("Layout2", new Layout());
+            Assert.Equal(BasePreviewLayoutUpdateState.eLayoutDictionaryModified, listener.State);
 
             // Same count as at the last check: only the contents changed.
             listener.ResetState();

@@ -28,6 +28,8 @@ namespace Autodesk.AutoCADM.Windows.Tests
 
                 Assert.Equal(new[] { "Images", "Colors" }, raised);
                 Assert.Equal("res:///acadm_light.dll/$10/$RC_EDGE_16/22", source.Uris[EdgeImage].OriginalString);
+                // A file in a folder of the resource host: the file gets the suffix.
+                Assert.Equal("res://MyResources/Images/MyImage_light.png", source.Uris["res://MyResources/Images/MyImage.png"].OriginalString);
                 Assert.Equal("file:///c:/images/edge.png", source.Uris["file:///c:/images/edge.png"].OriginalString);
             }
             finally

@@ -843,12 +843,15 @@ namespace Autodesk.AutoCADM.Windows.Controls
                 }
                 else if (iLevel < iLevelPrev)
                 {
-                    // Moving back down removes every level above iLevel + 1, leaving the entered
-                    // level and one child, whose active index is reset.
+                    // Moving back down removes every level above iLevel + 1 from the array and the
+                    // root panel, leaving the entered level and one child, whose active index is
+                    // reset.
                     while (mnLevelTotal - 1 > iLevel + 1)
                     {
                         mLevelArray[mnLevelTotal - 1].GetListBox().ItemsSource = null;
                         mLevelArray[mnLevelTotal - 1].ActiveIndex = -1;
+                        mLevelArray[mnLevelTotal - 1].ActiveIndexChanged -= ContentPreviewLevel_ActiveIndexChanged;
+                        mRootPanel.Children.Remove(mLevelArray[mnLevelTotal - 1]);
                         mLevelArray[mnLevelTotal - 1] = null;
                         mnLevelTotal--;
                     }
@@ -881,7 +884,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
         protected void ContentPreviewLevel_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
             ContentPreviewLevel qvl = sender as ContentPreviewLevel;
-            if (qvl.Level < 0 && mnLevelTotal <= qvl.Level)
+            if (qvl.Level < 0 || mnLevelTotal <= qvl.Level)
                 return;
             // Without Ctrl the wheel steps the active item left or right, wrapping at the ends.
             // With Ctrl it zooms every level over 400 ms.
@@ -1246,14 +1249,15 @@ namespace Autodesk.AutoCADM.Windows.Controls
             double dLeftPointPositionLeftBorder = dLeftPointPosition - mControlPanelHolder.ActualWidth / 2;
 
             // The control panel is centred 10 px right of the main window's midpoint, then clamped
-            // so it stays inside the combined working area of all screens.
+            // so it stays inside the combined working area of all screens. Positions are relative
+            // to the left edge of that area.
             if (dRightPointPosition >= (mXScreenRight - mXScreenLeft))
             {
-                dLeftPointPositionLeftBorder = (mXScreenRight - mControlPanelHolder.ActualWidth);
+                dLeftPointPositionLeftBorder = (mXScreenRight - mXScreenLeft - mControlPanelHolder.ActualWidth);
             }
-            if (dLeftPointPositionLeftBorder <= mXScreenLeft)
+            if (dLeftPointPositionLeftBorder <= 0)
             {
-                dLeftPointPositionLeftBorder = mXScreenLeft;
+                dLeftPointPositionLeftBorder = 0;
             }
             return dLeftPointPositionLeftBorder;
         }

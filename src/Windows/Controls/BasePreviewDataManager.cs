@@ -123,14 +123,14 @@ namespace Autodesk.AutoCADM.Windows.Controls
             int iItem = BasePreviewManagerUtility.GetItemCount(mDb);
 
             // A change in layout count means items were added or removed, which needs a rebuild;
-            // otherwise only contents changed. mnItem starts at 0, so the first check flags any
-            // non-empty dictionary as changed.
+            // otherwise only contents changed, which does not downgrade an earlier rebuild.
+            // mnItem starts at 0, so the first check flags any non-empty dictionary as changed.
             if (iItem != mnItem)
             {
                 mState = BasePreviewLayoutUpdateState.eLayoutDictionaryModified;
                 mnItem = iItem;
             }
-            else
+            else if (mState == BasePreviewLayoutUpdateState.eNotModified)
             {
                 mState = BasePreviewLayoutUpdateState.eLayoutModified;
             }

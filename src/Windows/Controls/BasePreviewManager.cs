@@ -129,11 +129,16 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
         /// <summary>
         /// Any previous unpinned and hidden frame is closed first, so at most one frame stays
-        /// alive. The new frame is borderless, transparent and kept out of the taskbar.
+        /// alive, and the application events that its closing removed are added again. The new
+        /// frame is borderless, transparent and kept out of the taskbar.
         /// </summary>
         internal virtual void InvokeControl()
         {
             CloseHiddenViewWindow();
+            if (mPlotReactorManager == null)
+            {
+                AddAcadEventHandlers();
+            }
 
             mPreviewFrame = new BasePreviewFrame(mMaxLevel);
             mPreviewFrame.SizeToContent = SizeToContent.Width;
@@ -796,7 +801,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
                             foreach (DBDictionaryEntry item in layoutDict)
                             {
                                 Layout layout = (Layout)transaction.GetObject(
-                                    item.Value, OpenMode.ForRead);
+                                    item.Value, OpenMode.ForWrite);
                 
                                 if (item.Key.CompareTo(cPreview.ImageName) == 0)
                                 {
@@ -811,6 +816,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
                                 }
                             }
                         }
+                        transaction.Commit();
                     }
                 }
             }

@@ -87,9 +87,8 @@ namespace Autodesk.AutoCADM.Windows.Controls
         {
             set
             {
-                // Captures the previous index before the set so the change event can report both
-                // old and new values; setting the dependency property directly bypasses this and
-                // reports a stale old index.
+                // Captures the previous index before the set; the change event reports the old
+                // value that the property system gives, so a direct set is reported the same way.
                 mOldIndex = (int)GetValue(mActiveIndexProperty);
                 SetValue(mActiveIndexProperty, value);
             }
@@ -118,7 +117,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
             // Raised for every change of the index property, including changes made through
             // bindings or styles.
             if (e.Property == mActiveIndexProperty && ActiveIndexChanged != null)
-                ActiveIndexChanged(this, new ActiveIndexChangedArgs(mOldIndex, ActiveIndex));
+                ActiveIndexChanged(this, new ActiveIndexChangedArgs((int)e.OldValue, ActiveIndex));
 
             if (e.Property == mScrollOffsetProperty)
             {
@@ -236,9 +235,11 @@ namespace Autodesk.AutoCADM.Windows.Controls
             if (lBox == null)
                 return;
 
-            // Unlike the start method, a null items source is not checked here, and the cast
-            // requires the items source to be a List of ContentPreviewData.
+            // The items source may have been cleared while the animation ran. The cast requires
+            // the items source to be a List of ContentPreviewData.
             List<ContentPreviewData> collection = (List<ContentPreviewData>)lBox.ItemsSource;
+            if (collection == null)
+                return;
 
             foreach (ContentPreviewData curData in collection)
             {

@@ -225,8 +225,8 @@ namespace Autodesk.AutoCADM.Windows.Controls
                     return; // This blocks task from external command
 
             }
-            // The frame stays disabled until LayoutTask re-enables it; only level 0 thumbnail
-            // tasks do so, so other tasks leave it disabled.
+            // The frame stays disabled until LayoutTask re-enables it after a level 0 thumbnail
+            // task, or else until the next idle pass does.
             EnableViewFrame(false);
 
             int level = e.Level;
