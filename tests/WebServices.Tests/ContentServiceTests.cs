@@ -209,21 +209,9 @@ namespace WebServices.Tests
                 Assert.False(ContentService.DeleteContentFile("failed.txt"));
                 Assert.False(ContentService.UploadContentFile(TempFile("x"), "failed.txt"));
                 Assert.False(ContentService.DownloadContentFile(TempFile(), "failed.txt"));
-            }
-            finally
-            {
-                NitrogenClient.ServiceUrl = mPrefix;
-            }
-        }
 
-        [Fact]
-        public void WithoutTheContentFolderNothingIsRead()
-        {
-            // The folder can be neither found nor created.
-            ForgetContentFolder();
-            NitrogenClient.ServiceUrl = mPrefix + "gone";
-            try
-            {
+                // Without the cached folder, which can now be neither found nor created.
+                ForgetContentFolder();
                 Assert.Null(ContentService.ListContentFiles());
                 Assert.Null(ContentService.GetContentFile("failed.txt"));
                 Assert.False(ContentService.DeleteContentFile("failed.txt"));
