@@ -56,8 +56,8 @@ namespace Autodesk.AutoCADM.Windows.Controls
         protected GetListBoxData mGetListBoxData;
 
         private int mnMouseWheel = 0;
-        private const int mnMinSize1 = 64;
-        private const double mnMinSize2 = 32.0;
+        private const int mnMinBigSize = 64;
+        private const double mnMinSmallSize = 32.0;
 
         private bool mAutoScrollOn = false;
         /// <summary>
@@ -136,8 +136,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
             }
             // Height budget is 313 for the first level, 99 for each further level, and 8 extra.
             // Example: 3 levels need 313 + 198 + 8 = 519.
-            double dHeight = 313.0 + (nLevel - 1) * 99.0 + 8.0;
-            return dHeight;
+            return 313.0 + (nLevel - 1) * 99.0 + 8.0;
         }
 
         #region PublicProperties
@@ -205,12 +204,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
         {
             get
             {
-                bool idle = false;
-                if (mIdle)
-                {
-                    idle = true;
-                }
-                return idle;
+                return mIdle;
             }
             set
             {
@@ -660,11 +654,11 @@ namespace Autodesk.AutoCADM.Windows.Controls
                 // Large size is 64 plus 8 per wheel step plus 2; small is 32 plus 4/3 per step
                 // plus 2. Example: at wheel step 3 these give 90 and 38. The step is kept within
                 // 0..24 by the Ctrl+wheel handler.
-                return 64 + 8 * mnMouseWheel + 1 + 1;
+                return mnMinBigSize + 8 * mnMouseWheel + 1 + 1;
             }
             else
             {
-                return mnMinSize2 + 1.3333333333333333 * mnMouseWheel + 1 + 1;
+                return mnMinSmallSize + 1.3333333333333333 * mnMouseWheel + 1 + 1;
             }
         }
 
@@ -1441,15 +1435,15 @@ namespace Autodesk.AutoCADM.Windows.Controls
             qlib.ItemsPanel = (ItemsPanelTemplate)this.FindResource("ItemsPanelTemplate1");
             qvl.Children.Add(qlib);
 
-            Button button3 = new Button();
-            button3.Name = "LeftScrollArrow";
-            button3.Style = (Style)this.FindResource("LeftArrowButton");
-            qvl.Children.Add(button3);
+            Button leftArrowButton = new Button();
+            leftArrowButton.Name = "LeftScrollArrow";
+            leftArrowButton.Style = (Style)this.FindResource("LeftArrowButton");
+            qvl.Children.Add(leftArrowButton);
 
-            Button button4 = new Button();
-            button4.Name = "RightScrollArrow";
-            button4.Style = (Style)this.FindResource("RightArrowButton");
-            qvl.Children.Add(button4);
+            Button rightArrowButton = new Button();
+            rightArrowButton.Name = "RightScrollArrow";
+            rightArrowButton.Style = (Style)this.FindResource("RightArrowButton");
+            qvl.Children.Add(rightArrowButton);
 
             return qvl;
         }
@@ -1594,8 +1588,8 @@ namespace Autodesk.AutoCADM.Windows.Controls
             KeyStates leftKeys = System.Windows.Input.Keyboard.GetKeyStates(System.Windows.Input.Key.LeftCtrl);
             KeyStates rightKeys = System.Windows.Input.Keyboard.GetKeyStates(System.Windows.Input.Key.RightCtrl);
 
-            // Bit 0x0001 of KeyStates is Down, so either Ctrl key held counts as pressed.
-            if (((int)leftKeys & 0x0001) > 0 || ((int)rightKeys & 0x0001) > 0)
+            // Either Ctrl key held counts as pressed.
+            if ((leftKeys & KeyStates.Down) == KeyStates.Down || (rightKeys & KeyStates.Down) == KeyStates.Down)
             {
                 ret = true;
             }

@@ -27,7 +27,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
         /// <summary>
         /// Derived class should override this method to handle OnIdle
-        /// ahd perform desired action.
+        /// and perform desired action.
         /// </summary>
         public virtual void OnIdle()
         { }

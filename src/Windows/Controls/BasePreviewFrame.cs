@@ -40,21 +40,21 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
         public void UpdatePreviewPlacement(double qvCtrlHeight, bool bTop = true, bool bLeft = true)
         {
-            acWin.Window o = acAp.MainWindow;
-            acWin.StatusBar csb = Autodesk.AutoCAD.ApplicationServices.Application.StatusBar;
+            acWin.Window mainWindow = acAp.MainWindow;
+            acWin.StatusBar statusBar = Autodesk.AutoCAD.ApplicationServices.Application.StatusBar;
 
             if (bLeft)
             {
                 int x = 0;
-                System.Windows.Forms.Screen[] s = System.Windows.Forms.Screen.AllScreens;
+                System.Windows.Forms.Screen[] screens = System.Windows.Forms.Screen.AllScreens;
                 // Moves the frame to the leftmost working area when there are several monitors.
                 // With one monitor, or all at or right of 0, it stays at 0.
-                if (s.Length > 1)
+                if (screens.Length > 1)
                 {
-                    for (int i = 0; i < s.Length; i++)
+                    for (int i = 0; i < screens.Length; i++)
                     {
-                        if (x > s[i].WorkingArea.Left)
-                            x = s[i].WorkingArea.Left;
+                        if (x > screens[i].WorkingArea.Left)
+                            x = screens[i].WorkingArea.Left;
                     }
                 }
                 this.Left = x;
@@ -62,7 +62,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
             if (bTop)
             {
-                double statusBarHeight = csb.Window.DeviceIndependentSize.Height;
+                double statusBarHeight = statusBar.Window.DeviceIndependentSize.Height;
 
                 // A STATUSBAR value of 0 means the status bar is hidden, so no room is kept for
                 // it.
@@ -72,7 +72,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
                 // Added 8 pixels to gap between preview window and status bar
 
-                this.Top = (o.DeviceIndependentLocation.Y + o.DeviceIndependentSize.Height -
+                this.Top = (mainWindow.DeviceIndependentLocation.Y + mainWindow.DeviceIndependentSize.Height -
                     (qvCtrlHeight + statusBarHeight +
                     (2 * 4) // to include gap
                     + mPreviewBorderThickness));

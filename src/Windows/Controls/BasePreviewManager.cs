@@ -566,8 +566,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
             for (int i = 0; i <= iItem; i++)
                 iter.MoveNext();
 
-            Document doc = (Document)iter.Current;
-            return doc;
+            return (Document)iter.Current;
         }
 
         [DllImport("user32.dll")]
@@ -620,11 +619,11 @@ namespace Autodesk.AutoCADM.Windows.Controls
                 {
                     try
                     {
-                        ContentPreviewData layoutIter = ((ContentPreviewData)iLayout.Current);
+                        ContentPreviewData layoutData = (ContentPreviewData)iLayout.Current;
 
                         // An empty name means no saved view backs this item. A message is printed
                         // instead of sending a command that could not resolve.
-                        if (layoutIter.ImageName == "")
+                        if (layoutData.ImageName == "")
                         {
                             string strMsg = (String)CVModule.Resources["ContentViewSwitchNotAllowed"];
                             strMsg += "\n";
@@ -632,7 +631,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
                             return;
                         }
 
-                        string cmd = "_amCSwitchView _S " + layoutIter.ImageName + "\n";
+                        string cmd = "_amCSwitchView _S " + layoutData.ImageName + "\n";
                         RunCommand(cmd, "Switch View", false, true, true);
                     }
                     catch (Autodesk.AutoCAD.Runtime.Exception)
@@ -690,8 +689,8 @@ namespace Autodesk.AutoCADM.Windows.Controls
         /// </summary>
         public static void UpdatePreviewDataForImages(List<ContentPreviewData> qvLayoutList, ref bool isStandardContent, Document doc, bool bRegenAll)
         {
-            Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator.ThumbnailCaptureFlags flagsStruct = 0;
-            Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator eThumbnail = Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator.EnumeratePreviewThumbnails(flagsStruct);
+            Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator.ThumbnailCaptureFlags flags = 0;
+            Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator eThumbnail = Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator.EnumeratePreviewThumbnails(flags);
 
             UpdatePreviewDataForImages(qvLayoutList, eThumbnail);
             isStandardContent = eThumbnail.isStandardContent;
@@ -762,8 +761,8 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
             if (doc != null)
             {
-                Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator.ThumbnailCaptureFlags flagsStruct = 0;
-                Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator eThumbnail = Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator.EnumeratePreviewThumbnails(flagsStruct);
+                Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator.ThumbnailCaptureFlags flags = 0;
+                Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator eThumbnail = Autodesk.AutoCADM.Interop.ManagedWrapper.mgAcmContentPreviewEnumerator.EnumeratePreviewThumbnails(flags);
                 isStandardContent = eThumbnail.isStandardContent;
                 // The count excludes unsaved views, which gives exactly one placeholder per
                 // thumbnail that UpdatePreviewDataForImages will fill.

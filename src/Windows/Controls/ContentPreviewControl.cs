@@ -367,8 +367,8 @@ DependencyProperty.RegisterAttached("CustomData", typeof(object), typeof(Content
                         }
                         else
                         {
-                            String mNewButtonName = mQVNewButton.Name;
-                            Util.RemoveButton(mNewButtonName, buttonsPanel);
+                            String newButtonName = mQVNewButton.Name;
+                            Util.RemoveButton(newButtonName, buttonsPanel);
                         }
                     }
                 }
@@ -421,11 +421,11 @@ DependencyProperty.RegisterAttached("CustomData", typeof(object), typeof(Content
             // active (such as grip editing) by checking that the
             // editor is quiescent.
 
-            Autodesk.AutoCAD.ApplicationServices.Document dc =
+            Autodesk.AutoCAD.ApplicationServices.Document doc =
                 acAp.Core.Application.DocumentManager.MdiActiveDocument;
             // A running command, such as grip editing, makes the editor non-quiescent. Renaming or
             // regenerating then would conflict with it, so no menu is shown.
-            if (dc == null || dc.Editor == null || !dc.Editor.IsQuiescent)
+            if (doc == null || doc.Editor == null || !doc.Editor.IsQuiescent)
             {
                 return;
             }
@@ -436,11 +436,11 @@ DependencyProperty.RegisterAttached("CustomData", typeof(object), typeof(Content
 
             // IsDocumentInContentEditor returns true for every document, so as written the message
             // is printed and the menu below is never reached.
-            if (Util.IsDocumentInContentEditor(dc))
+            if (Util.IsDocumentInContentEditor(doc))
             {
                 String mesg = (string)CVModule.Resources["ContentViewNotAvailable"];
                 mesg += "\n";
-                dc.Editor.WriteMessage(mesg);
+                doc.Editor.WriteMessage(mesg);
                 return;
             }
             // Initialize context menu
@@ -675,7 +675,7 @@ DependencyProperty.RegisterAttached("CustomData", typeof(object), typeof(Content
         {
             int index = 0;
             int insertIndex = 0;
-            bool Exist = false;
+            bool exists = false;
 
             foreach (Button button in stackPanel.Children)
             {
@@ -689,10 +689,10 @@ DependencyProperty.RegisterAttached("CustomData", typeof(object), typeof(Content
 
                 if (button.Name == insertbtn.Name)
                 {
-                    Exist = true;
+                    exists = true;
                 }
             }
-            if (insertIndex >= 0 && Exist == false)
+            if (insertIndex >= 0 && exists == false)
             {
                 stackPanel.Children.Insert(insertIndex, insertbtn);
             }

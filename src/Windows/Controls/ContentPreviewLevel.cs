@@ -19,8 +19,8 @@ namespace Autodesk.AutoCADM.Windows.Controls
         private double mFinalMargin;
         private double mFinalWidth;
         private BasePreviewControl mTopParent;
-        private DoubleAnimation mDAXLast;
-        private ThicknessAnimation mTAXLast;
+        private DoubleAnimation mLastWidthAnimation;
+        private ThicknessAnimation mLastMarginAnimation;
 
         //Bildhöhe als Dependency Property
         public static readonly DependencyProperty mImageHeightProperty =
@@ -202,14 +202,14 @@ namespace Autodesk.AutoCADM.Windows.Controls
         {
             // Detaching the handler from the previous animation keeps an interrupted width
             // animation from firing its completion and snapping widths to the newer target.
-            if (mDAXLast != null)
-                mDAXLast.Completed -= new EventHandler(WidthAnimation_Completed);
+            if (mLastWidthAnimation != null)
+                mLastWidthAnimation.Completed -= new EventHandler(WidthAnimation_Completed);
 
-            DoubleAnimation dAX = new DoubleAnimation();
-            mDAXLast = dAX;
-            dAX.Duration = duration;
-            dAX.To = finalWidth;
-            dAX.Completed += new EventHandler(WidthAnimation_Completed);
+            DoubleAnimation widthAnimation = new DoubleAnimation();
+            mLastWidthAnimation = widthAnimation;
+            widthAnimation.Duration = duration;
+            widthAnimation.To = finalWidth;
+            widthAnimation.Completed += new EventHandler(WidthAnimation_Completed);
 
             ListBox lBox = GetListBox();
             if (lBox == null)
@@ -221,7 +221,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
             foreach (ContentPreviewData curData in collection)
             {
-                curData.BeginAnimation(ContentPreviewData.mImageWidthProperty, dAX);
+                curData.BeginAnimation(ContentPreviewData.mImageWidthProperty, widthAnimation);
             }
 
             // Stored only after the animation has been applied; if there is no list box or no
@@ -252,18 +252,18 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
         public void BeginMarginAnimation(double xFinalMargin, Duration duration)
         {
-            if (mTAXLast != null)
-                mTAXLast.Completed -= new EventHandler(MarginAnimation_Completed);
+            if (mLastMarginAnimation != null)
+                mLastMarginAnimation.Completed -= new EventHandler(MarginAnimation_Completed);
 
-            ThicknessAnimation tAX = new ThicknessAnimation();
-            mTAXLast = tAX;
-            tAX.Duration = duration;
+            ThicknessAnimation marginAnimation = new ThicknessAnimation();
+            mLastMarginAnimation = marginAnimation;
+            marginAnimation.Duration = duration;
             // Only the left margin is animated; the top, right and bottom margins always end at
             // zero.
-            tAX.To = new Thickness(xFinalMargin, 0, 0, 0);
-            tAX.Completed += new EventHandler(MarginAnimation_Completed);
+            marginAnimation.To = new Thickness(xFinalMargin, 0, 0, 0);
+            marginAnimation.Completed += new EventHandler(MarginAnimation_Completed);
 
-            this.BeginAnimation(Grid.MarginProperty, tAX);
+            this.BeginAnimation(Grid.MarginProperty, marginAnimation);
 
             FinalMargin = xFinalMargin;
         }

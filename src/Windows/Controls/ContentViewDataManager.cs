@@ -21,9 +21,9 @@ namespace Autodesk.AutoCADM.Windows.Controls
             }
         }
 
-        public ContentViewDataManager(ContentViewManager layoutsPreviewManager)
+        public ContentViewDataManager(ContentViewManager contentViewManager)
         {
-            mContentViewManager = layoutsPreviewManager;
+            mContentViewManager = contentViewManager;
         }
 
         public override void FreeData()
@@ -41,7 +41,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
         /// </summary>
         public void RefreshLayoutData(bool bRegenAll)
         {
-            // Indicates its is in progress
+            // Indicates it is in progress
             mContentViewManager.GettingListBoxData = true;
 
             Document doc = AcadApp.DocumentManager.MdiActiveDocument;
@@ -59,7 +59,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
             // Only level 0 is filled. Any other level gets an empty list.
             if (iLevel == 0)
             {
-                // Indicates its is in progress
+                // Indicates it is in progress
                 mContentViewManager.GettingListBoxData = true;
 
                 // Get the root screen

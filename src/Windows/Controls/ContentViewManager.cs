@@ -101,24 +101,24 @@ namespace Autodesk.AutoCADM.Windows.Controls
                 mEventsListener = null;
             }
 
-            Document testdoc = e.Document;
-            Database testdb = null;
+            Document doc = e.Document;
+            Database db = null;
             
             // A document whose database cannot be read leaves no listener, and idle handling then
             // only refreshes on the flags set here.
             try
             {
-                testdb = testdoc.Database;
+                db = doc.Database;
             }
             catch (NullReferenceException)
             {
-                testdb = null;
+                db = null;
             }
 
             // register the DatabaseModified event handler
-            if (testdb != null)
+            if (db != null)
             {
-                mEventsListener = new BasePreviewLayoutEventsListener(testdb);
+                mEventsListener = new BasePreviewLayoutEventsListener(db);
             }
         }
         #endregion
@@ -257,7 +257,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
 
         private void UpdatePopupStyle()
         {
-            ContentPreviewControl control = (ContentPreviewControl)(mPreviewFrame.Content);
+            ContentPreviewControl control = (ContentPreviewControl)mPreviewFrame.Content;
             if (control == null)
                 return;
             bool pinned = control.DefaultPinnedState;
@@ -337,7 +337,7 @@ namespace Autodesk.AutoCADM.Windows.Controls
             {
                 if (mPreviewDataMgr != null)
                 {
-                    ((ContentViewDataManager)(mPreviewDataMgr)).RefreshLayoutData(mRegenAll);
+                    ((ContentViewDataManager)mPreviewDataMgr).RefreshLayoutData(mRegenAll);
                     UpdatePreviewControl();
                     mUpdateLayout = false;
                     mRegenAll = false;
