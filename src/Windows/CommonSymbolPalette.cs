@@ -333,7 +333,7 @@ namespace Autodesk.AutoCADM.Windows
         /// The base receives the display text followed by five spaces and the control key as its
         /// last argument, so that string shows both. Changing ControlKey later does not update it.
         /// </summary>
-        public CommonSymbolPaletteItem(int Id, string text, string image, string category, string controlkey) : base(Id, text, image, category, text + "     " + controlkey)
+        public CommonSymbolPaletteItem(int id, string text, string image, string category, string controlkey) : base(id, text, image, category, text + "     " + controlkey)
         {
             mControlKey = controlkey;
         }

@@ -13,10 +13,10 @@ namespace Autodesk.AutoCADM.Windows
         {
             get
             {
-                string oLicUtilKey = HostApplicationServices.Current.MachineRegistryProductRootKey;
-                string iv_key_path = oLicUtilKey + "\\Applications\\InventorCompanion\\Commands";
+                string productRootKey = HostApplicationServices.Current.MachineRegistryProductRootKey;
+                string ivKeyPath = productRootKey + "\\Applications\\InventorCompanion\\Commands";
 
-                RegistryKey key = Registry.LocalMachine.OpenSubKey(iv_key_path);
+                RegistryKey key = Registry.LocalMachine.OpenSubKey(ivKeyPath);
                 if (key == null)
                     return false;
 

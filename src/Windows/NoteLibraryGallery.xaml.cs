@@ -162,9 +162,9 @@ namespace Autodesk.AutoCADM.Windows
 
             this.PopulateData();
 
-            foreach (var mCategory in this.mCategories)
+            foreach (var entry in this.mCategories)
             {
-                Category category = mCategory.Value as Category;
+                Category category = entry.Value;
                 ScrollViewer scrollViewer = (ScrollViewer)category.Template.FindName("LibraryScrollViewer", category);
                 scrollViewer.Width = ColumnsNumber * ItemWidth + 11;
                 scrollViewer.Height = this.mReservedRowNum * ItemHeight + 1;
@@ -174,9 +174,9 @@ namespace Autodesk.AutoCADM.Windows
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            foreach (var currCategory in this.mCategories)
+            foreach (var entry in this.mCategories)
             {
-                Category category = currCategory.Value as Category;
+                Category category = entry.Value;
                 ScrollViewer scrollViewer = (ScrollViewer)category.Template.FindName("LibraryScrollViewer", category);
                 scrollViewer.Width = ColumnsNumber * ItemWidth + 11;
                 scrollViewer.Height = this.mReservedRowNum * ItemHeight + 1;
@@ -349,8 +349,8 @@ namespace Autodesk.AutoCADM.Windows
         {
             string categoryName = this.rightClickedItem.Category;
             string templateName = this.rightClickedItem.Text;
-            string oldCategory = string.Empty;
-            if (AmNoteIPETab.Instance.SetDefaultTemplate(categoryName, templateName, false, ref oldCategory))
+            string oldDefaultName = string.Empty;
+            if (AmNoteIPETab.Instance.SetDefaultTemplate(categoryName, templateName, false, ref oldDefaultName))
             {
                 this.UpdateNoteTemplateGalleryItem(categoryName, templateName);
             }
@@ -530,8 +530,8 @@ namespace Autodesk.AutoCADM.Windows
         private bool mIsNewItem = false;
 
 
-        public NoteLibraryGalleryItem(int Id, string text, BitmapSource image,string category, object tooltip,bool isDefault, int refCount, IntPtr objectId)
-            : base(Id, text, image,category,tooltip)
+        public NoteLibraryGalleryItem(int id, string text, BitmapSource image,string category, object tooltip,bool isDefault, int refCount, IntPtr objectId)
+            : base(id, text, image,category,tooltip)
         {
             this.IsDefault = isDefault;
             this.mObjectId = objectId;
@@ -719,9 +719,9 @@ namespace Autodesk.AutoCADM.Windows
             }
 
             this.PopulateData();
-            foreach (var mCategory in this.mCategories)
+            foreach (var entry in this.mCategories)
             {
-                Category category = mCategory.Value as Category;
+                Category category = entry.Value;
 
                 category.Width = ColumnsNumber * ItemWidth + 11;
                 ScrollViewer scrollViewer = (ScrollViewer)category.Template.FindName("LibraryScrollViewer", category);

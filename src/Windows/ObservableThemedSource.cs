@@ -53,7 +53,7 @@ namespace Autodesk.AutoCADM.Windows
 
         private void NotifyColorThemeChanged(object sender, PropertyChangedEventArgs e)
         {
-            //Update current value. This value should not be stored in banding resources 
+            //Update current value. This value should not be stored in binding resources 
             //for the purpose of this sample since the sender can be used to have access 
             //to the current value.
             SystemVariable variable = sender as SystemVariable;
@@ -130,16 +130,16 @@ namespace Autodesk.AutoCADM.Windows
         {
             get
             {
-                string value2 = value;
+                string resourceKey = value;
                 if (ColorThemeEnum.ColorThemeDark == ObservableThemedSource.Instance.CurrentTheme)
                 {
-                    value2 += "Dark";
+                    resourceKey += "Dark";
                 }
                 if (ColorThemeEnum.ColorThemeLight == ObservableThemedSource.Instance.CurrentTheme)
                 {
-                    value2 += "Light";
+                    resourceKey += "Light";
                 }
-                return (Brush)Module.Resources[value2];
+                return (Brush)Module.Resources[resourceKey];
             }
         }
 
@@ -215,19 +215,19 @@ namespace Autodesk.AutoCADM.Windows
             get
             {
                 //Parse Image uri to remove the size suffix as we don't support it yet.
-                string[] ListOfStrings = value.Split('/');
-                int lastPathIndex = 0;
+                string[] segments = value.Split('/');
+                int size = 0;
                 // A positive integer last segment is treated as a size and dropped, e.g.
                 // ".../MyImage.png/16" becomes ".../MyImage.png". Zero, negative or non-numeric
                 // segments are kept.
-                if((ListOfStrings.Length > 1) && int.TryParse(ListOfStrings[ListOfStrings.Length-1], out lastPathIndex) && (lastPathIndex > 0))
+                if((segments.Length > 1) && int.TryParse(segments[segments.Length-1], out size) && (size > 0))
                 {
-                    value = string.Join("/", ListOfStrings, 0, ListOfStrings.Length - 1);
+                    value = string.Join("/", segments, 0, segments.Length - 1);
                 }
-                    // A new bitmap is built on every lookup; nothing is cached.
-                    AdaptiveBitmap bitmapImage = new AdaptiveBitmap();
-                    bitmapImage.UriSource = base[value];
-                    return bitmapImage;
+                // A new bitmap is built on every lookup; nothing is cached.
+                AdaptiveBitmap bitmapImage = new AdaptiveBitmap();
+                bitmapImage.UriSource = base[value];
+                return bitmapImage;
             }
         }
     }; // ThemedImageSource

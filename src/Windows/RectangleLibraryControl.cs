@@ -332,7 +332,7 @@ namespace Autodesk.AutoCADM.Windows
         protected UniformGrid mGrid = null;
 
         /// <summary>
-        /// Show the name of the catetegory.
+        /// Show the name of the category.
         /// </summary>
         protected TextBlock mHeading = null;
 
@@ -376,7 +376,7 @@ namespace Autodesk.AutoCADM.Windows
         }
 
         /// <summary>
-        /// Creats a GalleryControlItemsGroup with given the name and catetegory
+        /// Creates a GalleryControlItemsGroup with the given name and category
         /// </summary>
         public GalleryControlItemsGroup(string subcategory, string category)
         {

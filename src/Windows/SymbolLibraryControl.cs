@@ -283,10 +283,10 @@ namespace Autodesk.AutoCADM.Windows
                 // clear and refill its grid.
                 mLibCategory = new Category(LibraryCategoryName);
                 mLibCategory.ColumnsNumber = this.ColumnsNumber;
-                Style librayCategoryStyle = (Style)Module.Resources["LibraryGalleryStyle"];
-                if (librayCategoryStyle != null)
+                Style libraryCategoryStyle = (Style)Module.Resources["LibraryGalleryStyle"];
+                if (libraryCategoryStyle != null)
                 {
-                    this.mLibCategory.Style = librayCategoryStyle;
+                    this.mLibCategory.Style = libraryCategoryStyle;
                 }
                 this.mCategoryPanel.Children.Add(mLibCategory);
 
