@@ -41,13 +41,13 @@ namespace Autodesk.AutoCADM.WebServices.Clients
             {
                 OAuthClientBase.ConsumerKey = "<STAGING_CONSUMER_KEY>";
                 OAuthClientBase.ConsumerSecret = "<STAGING_CONSUMER_SECRET>";
-                NitrogenClient.ServiceUrl = (ServiceConfigurator.GetServiceURL(ServiceConfigurator.ServiceType.Nitrogen, ServiceConfigurator.ServerType.Staging));
+                NitrogenClient.ServiceUrl = GetServiceURL(ServiceType.Nitrogen, ServerType.Staging);
             }
             else if (WSUtils.GetServer() == WSUtils.Server.Production)
             {
                 OAuthClientBase.ConsumerKey = "<PRODUCTION_CONSUMER_KEY>";
                 OAuthClientBase.ConsumerSecret = "<PRODUCTION_CONSUMER_SECRET>";
-                NitrogenClient.ServiceUrl = (ServiceConfigurator.GetServiceURL(ServiceConfigurator.ServiceType.Nitrogen, ServiceConfigurator.ServerType.Production));
+                NitrogenClient.ServiceUrl = GetServiceURL(ServiceType.Nitrogen, ServerType.Production);
             }
             if (String.IsNullOrEmpty(NitrogenClient.ServiceUrl))
                 NitrogenClient.ServiceUrl = "https://api.autodesk.com/storage";
@@ -63,8 +63,8 @@ namespace Autodesk.AutoCADM.WebServices.Clients
            ServerType serverType)
         {
             string keyName = (serverType == ServerType.Production)
-                ? (NITROGENPRODURL_REG_NAME)
-                : (NITROGENSTAGINGURL_REG_NAME);
+                ? NITROGENPRODURL_REG_NAME
+                : NITROGENSTAGINGURL_REG_NAME;
 
             string url = String.Empty;
             RegistryKey regKey = null;
@@ -91,7 +91,7 @@ namespace Autodesk.AutoCADM.WebServices.Clients
                     // "\\Applications\\AcCloudRender".
                     regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey
                     (
-                        sMachineProductRegRoot + ServiceConfigurator.SERVICE_URL_REG_KEY,
+                        sMachineProductRegRoot + SERVICE_URL_REG_KEY,
                         RegistryKeyPermissionCheck.ReadSubTree,
                         System.Security.AccessControl.RegistryRights.ExecuteKey
                     );
@@ -100,7 +100,7 @@ namespace Autodesk.AutoCADM.WebServices.Clients
                     {
                         // A value that is not a string makes this cast throw. That lands in the
                         // catch below, so empty is returned.
-                        url = ((string)regKey.GetValue(keyName));
+                        url = (string)regKey.GetValue(keyName);
 
                         // An empty value counts as absent and falls through to the empty default.
                         if (!String.IsNullOrEmpty(url))
@@ -123,7 +123,7 @@ namespace Autodesk.AutoCADM.WebServices.Clients
             }
 
             // Return the empty string - default service location.
-            return (String.Empty);
+            return String.Empty;
         }
     }
 }

@@ -66,8 +66,7 @@ namespace Autodesk.AutoCADM.WebServices.ContentService
             }
             CheckContentFolder();
             if (contentFolder == null) { return null; }
-            var files = NitrogenClient.ListChildFiles(contentFolder.Id);
-            return files;
+            return NitrogenClient.ListChildFiles(contentFolder.Id);
         }
 
         public static NitrogenFile GetContentFile(string fileName)
@@ -80,8 +79,7 @@ namespace Autodesk.AutoCADM.WebServices.ContentService
             if (contentFolder == null) { return null; }
             var files = NitrogenClient.ListChildFiles(contentFolder.Id);
             // A null listing is reported the same way as a missing file.
-            var file = files?.FirstOrDefault(f => f.Name == fileName);
-            return file;
+            return files?.FirstOrDefault(f => f.Name == fileName);
         }
 
         /// <summary>
@@ -230,23 +228,23 @@ namespace Autodesk.AutoCADM.WebServices.ContentService
                     // The signed URL carries the token and the cookie. Its response is expected to
                     // be a JSON object holding the real download address.
                     var result = web.DownloadString(signedURL);
-                    dynamic downloadResult = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(result);
+                    var downloadResult = JsonConvert.DeserializeObject<Dictionary<string, dynamic>>(result);
 
                     // If the body is JSON null or lacks "DownloadUrl", nothing is written to
                     // local, but the callback still runs and OK is returned.
-                    if (downloadResult is Dictionary<string, dynamic>)
+                    if (downloadResult != null)
                     {
-                        if (((Dictionary<string, dynamic>)downloadResult).ContainsKey("DownloadUrl"))
+                        if (downloadResult.ContainsKey("DownloadUrl"))
                         {
-                            var donwloadURL = (string)((Dictionary<string, dynamic>)downloadResult)["DownloadUrl"];
+                            var downloadUrl = (string)downloadResult["DownloadUrl"];
 
-                            if (string.IsNullOrEmpty(donwloadURL))
+                            if (string.IsNullOrEmpty(downloadUrl))
                             {
                                 return UpDownloadStatus.NotFound;
                             }
 
                             // download the file here
-                            web.DownloadFile(donwloadURL, local);
+                            web.DownloadFile(downloadUrl, local);
                         }
                     }
 
@@ -273,12 +271,12 @@ namespace Autodesk.AutoCADM.WebServices.ContentService
                 // Check the HTTP return code and map it to corresponding enum type.
                 // Ideally we should check all HTTP status codes, but let's map those
                 // we need their strong names only.
-                HttpWebResponse respond = ex.Response as HttpWebResponse;
+                HttpWebResponse response = ex.Response as HttpWebResponse;
                 // Only HTTP protocol errors with a response carry a status code. Timeouts, name
                 // resolution and connection failures give Failed.
-                if ((ex.Status == WebExceptionStatus.ProtocolError) && (respond != null))
+                if ((ex.Status == WebExceptionStatus.ProtocolError) && (response != null))
                 {
-                    return GetReturnCode(respond.StatusCode);
+                    return GetReturnCode(response.StatusCode);
                 }
                 return UpDownloadStatus.Failed;
             }
@@ -324,10 +322,10 @@ namespace Autodesk.AutoCADM.WebServices.ContentService
                 // Check the HTTP return code and map it to corresponding enum type.
                 // Ideally we should check all HTTP status codes, but let's map those
                 // we need their strong names only.
-                HttpWebResponse respond = ex.Response as HttpWebResponse;
-                if ((ex.Status == WebExceptionStatus.ProtocolError) && (respond != null))
+                HttpWebResponse response = ex.Response as HttpWebResponse;
+                if ((ex.Status == WebExceptionStatus.ProtocolError) && (response != null))
                 {
-                    return GetReturnCode(respond.StatusCode);
+                    return GetReturnCode(response.StatusCode);
                 }
                 return UpDownloadStatus.Failed;
             }
