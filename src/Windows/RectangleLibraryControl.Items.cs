@@ -129,7 +129,7 @@ namespace Autodesk.AutoCADM.Windows
         public RectangleLibraryControl()
             : base()
         {
-            Loaded += new RoutedEventHandler(RibbonLibraryControl_Loaded);
+            Loaded += new RoutedEventHandler(RectangleLibraryControl_Loaded);
             // The singleton keeps a reference to this handler for as long as the control exists,
             // and it is never removed. Each instance therefore stays reachable and keeps reacting
             // to theme changes.
@@ -255,11 +255,11 @@ namespace Autodesk.AutoCADM.Windows
                 // ColumnsNumber takes effect the next time items are loaded.
                 mLibCategory.ColumnsNumber = ColumnsNumber;
 
-                Style style2 = (Style)Autodesk.AutoCADM.Windows.Module.Resources["LibraryRectRibbonGalleryStyle"];
+                Style categoryStyle = (Style)Autodesk.AutoCADM.Windows.Module.Resources["LibraryRectRibbonGalleryStyle"];
 
-                if (null != style2)
+                if (null != categoryStyle)
                 {
-                    mLibCategory.Style = style2;
+                    mLibCategory.Style = categoryStyle;
                 }
 
                 // A category object is static and shared by every instance. It is detached from
@@ -326,7 +326,7 @@ namespace Autodesk.AutoCADM.Windows
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void RibbonLibraryControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        private void RectangleLibraryControl_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
 
         }

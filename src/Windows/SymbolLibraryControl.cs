@@ -68,7 +68,7 @@ namespace Autodesk.AutoCADM.Windows
         public SymbolLibraryControl()
             : base()
         {
-            Loaded += RibbonLibraryControl_Loaded;
+            Loaded += SymbolLibraryControl_Loaded;
             ObservableThemedSource.Instance.PropertyChanged += ObservableThemedSource_PropertyChanged;
         }
 
@@ -206,7 +206,7 @@ namespace Autodesk.AutoCADM.Windows
             }
         }
 
-        private void RibbonLibraryControl_Loaded(object sender, RoutedEventArgs e)
+        private void SymbolLibraryControl_Loaded(object sender, RoutedEventArgs e)
         {
         }
 
