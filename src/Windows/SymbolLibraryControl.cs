@@ -78,7 +78,7 @@ namespace Autodesk.AutoCADM.Windows
         /// </summary>
         public void Init()//因为mMacroId类中变量会比这个时候改变
         {
-            this.Image = ObservableThemedSource.Instance.Images[this.ImageUri] as System.Windows.Media.Imaging.BitmapSource;
+            this.Image = ObservableThemedSource.Instance.Images[this.ImageUri] as BitmapSource;
             // These sizes feed the recent strip's MinHeight, the library viewer size and the width
             // and height of every item.
             this.ItemHeight = 44;
@@ -214,7 +214,7 @@ namespace Autodesk.AutoCADM.Windows
         {
             if (e.PropertyName == "Images")
             {
-                this.Image = ObservableThemedSource.Instance.Images[this.ImageUri] as System.Windows.Media.Imaging.BitmapSource;
+                this.Image = ObservableThemedSource.Instance.Images[this.ImageUri] as BitmapSource;
             }
         }
 
